@@ -13,9 +13,10 @@ namespace RallaNex.BrateBex {
             if (_Instance != null)
                 return _Instance;
             lock (locker) {
-                // Each caller that reaches this lock while _Instance is still null assigns a fresh
-                // instance and returns it.
-                _Instance = new KLanguageSet();
+                // Checked again inside the lock, so callers that waited on it get the instance
+                // the first one created.
+                if (_Instance == null)
+                    _Instance = new KLanguageSet();
                 return _Instance;
             }
         }

@@ -13,9 +13,13 @@ namespace RallaNex.BrateBex {
             if (_Instance != null)
                 return _Instance;
             lock (locker) {
-                _Instance = new K_I18N_StandardTools();
-                // The change listener is subscribed exactly once, when the instance is created.
-                _Instance.OnLanguageChanged();
+                // Checked again inside the lock, so callers that waited on it get the instance
+                // the first one created.
+                if (_Instance == null) {
+                    _Instance = new K_I18N_StandardTools();
+                    // The change listener is subscribed exactly once, when the instance is created.
+                    _Instance.OnLanguageChanged();
+                }
                 return _Instance;
             }
         }

@@ -80,7 +80,7 @@ namespace RallaNex.BrateBex
                     catch (Exception hE1541)
                     {
                         UsKFileLogTools.AddLog(
-                            CALRIVIO_Standard_Model.objectAssignmentModule + MethodBase.GetCurrentMethod().Name, hE1541);
+                            KRS_Standard_Model.objectAssignmentModule + MethodBase.GetCurrentMethod().Name, hE1541);
                     }
             }
             else
@@ -104,7 +104,7 @@ namespace RallaNex.BrateBex
                     catch (Exception hE1541)
                     {
                         UsKFileLogTools.AddLog(
-                            CALRIVIO_Standard_Model.objectAssignmentModule + MethodBase.GetCurrentMethod().Name, hE1541);
+                            KRS_Standard_Model.objectAssignmentModule + MethodBase.GetCurrentMethod().Name, hE1541);
                     }
             }
         }
@@ -165,7 +165,7 @@ namespace RallaNex.BrateBex
                 catch (Exception hE1541)
                 {
                     UsKFileLogTools.AddLog(
-                        CALRIVIO_Standard_Model.objectAssignmentModule + MethodBase.GetCurrentMethod().Name, hE1541);
+                        KRS_Standard_Model.objectAssignmentModule + MethodBase.GetCurrentMethod().Name, hE1541);
                 }
             }
         }
@@ -290,7 +290,7 @@ namespace RallaNex.BrateBex
                     catch (Exception ex)
                     {
                         UsKFileLogTools.AddLog(
-                            CALRIVIO_Standard_Model.objectAssignmentModule +
+                            KRS_Standard_Model.objectAssignmentModule +
                             MethodBase.GetCurrentMethod().Name + $" 属性映射失败: {srcProp.Name}",
                             ex, LogType.DEBUG);
                         // 单个属性失败不影响整体流程
@@ -300,7 +300,7 @@ namespace RallaNex.BrateBex
             catch (Exception ex)
             {
                 UsKFileLogTools.AddLog(
-                    CALRIVIO_Standard_Model.objectAssignmentModule +
+                    KRS_Standard_Model.objectAssignmentModule +
                     MethodBase.GetCurrentMethod().Name,
                     ex, LogType.DEBUG);
             }
@@ -378,7 +378,7 @@ namespace RallaNex.BrateBex
             {
                 // 最终兜底：避免单个属性设置失败影响整体
                 UsKFileLogTools.AddLog(
-                    CALRIVIO_Standard_Model.objectAssignmentModule +
+                    KRS_Standard_Model.objectAssignmentModule +
                     $" 属性 {prop.Name} 赋值异常", ex, LogType.DEBUG);
             }
         }
@@ -548,7 +548,7 @@ namespace RallaNex.BrateBex
             catch (Exception ex)
             {
                 UsKFileLogTools.AddLog(
-                    CALRIVIO_Standard_Model.objectAssignmentModule +
+                    KRS_Standard_Model.objectAssignmentModule +
                     $" 类型转换失败 {value?.GetType().Name} -> {targetType.Name}",
                     ex, LogType.DEBUG);
                 return null;

@@ -131,20 +131,6 @@ namespace RallaNex.BrateBex
 
         }
     }
-    public enum UsSQLCharOType
-    {
-        Equal,
-        Like,
-        Leftvs,
-        Rightvs
-
-    }
-    public enum UsSQLCharLType
-    {
-        And,
-        Or
-    }
-
     public class USSQLCharPara
     {
         public USSQLCharPara()

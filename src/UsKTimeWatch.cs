@@ -1,6 +1,6 @@
 using System.Diagnostics;
 using System.Reflection;
-using RallaNex.BrateBex.USFile;
+using RallaNex.BrateBex.UsFile;
 
 namespace RallaNex.BrateBex
 {
