@@ -68,7 +68,7 @@ namespace RallaNex.BrateBex
 			for (var index = 0; index < str.Length; index += 2)
 			{
 				first.Append(str[index]);
-				last.Append(str[index + 1]);
+				if (index + 1 < str.Length) last.Append(str[index + 1]);
 			}
 
 			//２つを合体する。
@@ -82,7 +82,7 @@ namespace RallaNex.BrateBex
 		/// <returns></returns>
 		public static string UsRegDecrypt(string str)
 		{
-			var half = str.Length / 2;
+			var half = (str.Length + 1) / 2;
 
 			var lower = str.Substring(0, half);
 			var upper = str.Substring(half);
@@ -92,7 +92,7 @@ namespace RallaNex.BrateBex
 			for (var index = 0; index < lower.Length; index++)
 			{
 				decryptString.Append(lower[index]);
-				decryptString.Append(upper[index]);
+				if (index < upper.Length) decryptString.Append(upper[index]);
 			}
 			str = decryptString.ToString();
 

@@ -74,9 +74,10 @@ namespace RallaNex.BrateBex
         // ==============================
         private static RsaKeyPairData GenerateKeyPair()
         {
-            // The key size follows RSA.Create's default; _rsaKeySize is not read anywhere here.
+            // The key size is _rsaKeySize.
             using (RSA rsa = RSA.Create())
             {
+                rsa.KeySize = _rsaKeySize;
                 return new RsaKeyPairData
                 {
                     PublicKey = rsa.ToXmlString(false),
