@@ -154,11 +154,12 @@ namespace RallaNex.BrateBex
                     {
                         p_des.SetValue(des, UsKExten.Ext_ToDouble(UsKExten.Ext_IsDBNull(oValue).Trim()), null);
                     }
-                    else if (sFullName.IndexOf("decimal") >= 0 || sFullName.IndexOf("single") >= 0)
+                    else if (sFullName.IndexOf("decimal") >= 0)
                     {
-                        // Decimal destinations also receive the Ext_ToSingle result; unless that
-                        // result can be assigned to decimal, SetValue throws and the catch logs
-                        // it.
+                        p_des.SetValue(des, UsKExten.Ext_ToDecimal(UsKExten.Ext_IsDBNull(oValue).Trim()), null);
+                    }
+                    else if (sFullName.IndexOf("single") >= 0)
+                    {
                         p_des.SetValue(des, UsKExten.Ext_ToSingle(UsKExten.Ext_IsDBNull(oValue).Trim()), null);
                     }
                 }
@@ -199,7 +200,11 @@ namespace RallaNex.BrateBex
             {
                 p_des.SetValue(des, UsKExten.Ext_ToDouble(UsKExten.Ext_IsDBNull(value).Trim()), null);
             }
-            else if (sFullName.IndexOf("decimal") >= 0 || sFullName.IndexOf("single") >= 0)
+            else if (sFullName.IndexOf("decimal") >= 0)
+            {
+                p_des.SetValue(des, UsKExten.Ext_ToDecimal(UsKExten.Ext_IsDBNull(value).Trim()), null);
+            }
+            else if (sFullName.IndexOf("single") >= 0)
             {
                 p_des.SetValue(des, UsKExten.Ext_ToSingle(UsKExten.Ext_IsDBNull(value).Trim()), null);
             }
