@@ -181,7 +181,7 @@ namespace RallaNex.BrateBex
             string Rs = "";
             if (string.IsNullOrEmpty(ColumnKey))
             { return ""; }
-            if (para.forceCreate)
+            if (!para.forceCreate)
             {
                 if (string.IsNullOrEmpty(ColumnValue))
                 { return ""; }
@@ -231,7 +231,7 @@ namespace RallaNex.BrateBex
             tSql = "([{0}] BETWEEN {1} AND {2} )";
             if (para.dbType == UsKDBType.SQLServer)
             {
-                tSql = string.Format(tSql, ColumnKey, cFormat, tStart, tEnd);
+                tSql = string.Format(tSql, ColumnKey, string.Format(cFormat, "'" + tStart + "'"), string.Format(cFormat, "'" + tEnd + "'"));
             }
             else
             {
