@@ -33,17 +33,18 @@ namespace RallaNex.BrateBex
             {
                 var IsDo = false;
                 // Only the first four positions cycle through the sets 0 to 3; after that j = i %
-                // 3, so sets 0 to 2 are used and set 3 is never picked again.
+                // 3, so sets 0 to 2 are used and set 3 is never picked again. With fewer enabled
+                // sets every position cycles through them all.
                 var j = i % oData.Length;
-                if (i > 3)
+                if (i > 3 && oData.Length > 3)
                 {
                     j = i % 3;
                 }
 
                 do
                 {
-                    // A disabled set is null and throws here. Characters are never repeated, so a
-                    // length longer than the chosen sets allow leaves the loop spinning forever.
+                    // Characters are never repeated, so a length longer than the chosen sets allow
+                    // leaves the loop spinning forever.
                     sTemp = oData[j][_NextIndex(rd, oData[j].Length)].ToString();
                     // IndexOf(string) compares using the current culture, which can treat some
                     // symbols differently from an ordinal match.
@@ -84,7 +85,7 @@ namespace RallaNex.BrateBex
             bool _maxchar = true, bool _tschar = true, string sts = "")
         {
             // Sets 0 to 3 are digits, lower case, upper case and symbols; a disabled set stays
-            // null.
+            // null and is dropped below, so only the enabled sets are returned.
             var oResult = new string[4];
             if (_number)
             {
@@ -131,14 +132,13 @@ namespace RallaNex.BrateBex
                 oResult[3] = sts;
             }
 
+            oResult = Array.FindAll(oResult, set => set != null);
             // The double quote is stripped from every set, including a custom sts.
             var sRemove = "\"";
             for (var j = 0; j < oResult.Length; j++)
             {
                 for (var jj = 0; jj < sRemove.Length; jj++)
                 {
-                    // A null set, when its flag is false, throws here, so every flag must be true
-                    // for the method to succeed.
                     oResult[j] = oResult[j].Replace(sRemove[jj].ToString(), "");
                 }
             }

@@ -1,0 +1,89 @@
+using System;
+using System.Linq;
+using Xunit;
+
+namespace RallaNex.BrateBex.Tests
+{
+    public class PasswordTests
+    {
+        [Fact]
+        public void DefaultPasswordHasTheLengthNoRepeatsAndEverySet()
+        {
+            var password = UsKPasswordTools.UsGetPassword(12);
+            Assert.Equal(12, password.Length);
+            Assert.Equal(12, password.Distinct().Count());
+            // The first four positions take one character of each set in turn.
+            Assert.True(char.IsDigit(password[0]));
+            Assert.True(char.IsLower(password[1]));
+            Assert.True(char.IsUpper(password[2]));
+            Assert.False(char.IsLetterOrDigit(password[3]));
+        }
+
+        [Fact]
+        public void DisabledSetsAreLeftOut()
+        {
+            var password = UsKPasswordTools.UsGetPassword(20, _tschar: false);
+            Assert.Equal(20, password.Distinct().Count());
+            Assert.All(password, c => Assert.True(char.IsAsciiLetterOrDigit(c)));
+            Assert.Contains(password, char.IsDigit);
+            Assert.Contains(password, char.IsLower);
+            Assert.Contains(password, char.IsUpper);
+        }
+
+        [Fact]
+        public void DoubleQuoteIsStrippedFromACustomSymbolSet()
+        {
+            var password = UsKPasswordTools.UsGetPassword(2, false, false, false, true, "x\"y");
+            Assert.Equal("xy", string.Concat(password.OrderBy(c => c)));
+        }
+    }
+
+    // The limits are process-wide, like the settings file that also sets them.
+    [Collection("Language")]
+    public class LimiterTests
+    {
+        [Fact]
+        public void KeysAreAllowedUntilTheirFailuresPassTheMaximum()
+        {
+            UsKSafeTools.KUsSafeToolInit(2, 1);
+            try
+            {
+                var login = UsKSafeTools.GetInstance_Login();
+                var sms = UsKSafeTools.GetInstance_SMS();
+                var key = Guid.NewGuid().ToString("N");
+                var other = Guid.NewGuid().ToString("N");
+
+                login.UsSafe_SetCountAdd(key);
+                login.UsSafe_SetCountAdd(key);
+                Assert.True(login.UsSafe_GetCount(key));
+                login.UsSafe_SetCountAdd(key);
+                Assert.False(login.UsSafe_GetCount(key));
+                Assert.True(sms.UsSafe_GetCount(key));
+
+                login.UsSafe_Clear(key);
+                Assert.True(login.UsSafe_GetCount(key));
+
+                sms.UsSafe_SetCountAdd(key);
+                sms.UsSafe_SetCountAdd(key);
+                Assert.False(sms.UsSafe_GetCount(key));
+                UsKSafeTools.KUsSafeToolInit(2, 5);
+                Assert.True(sms.UsSafe_GetCount(key));
+
+                login.UsSafe_SetCountAdd(key);
+                login.UsSafe_SetCountAdd(key);
+                login.UsSafe_SetCountAdd(key);
+                login.UsSafe_SetCountAdd(other);
+                login.UsSafe_SetCountAdd(other);
+                login.UsSafe_SetCountAdd(other);
+                Assert.False(login.UsSafe_GetCount(other));
+                login.UsSafe_ClearAll();
+                Assert.True(login.UsSafe_GetCount(key));
+                Assert.True(login.UsSafe_GetCount(other));
+            }
+            finally
+            {
+                UsKSafeTools.KUsSafeToolInit(50, 10);
+            }
+        }
+    }
+}
