@@ -202,7 +202,7 @@ namespace RallaNex.BrateBex
                 {
                     return "";
                 }
-                tStart = "1980-1-1";
+                tStart = "1980-01-01";
                 tEnd = "2100-12-31";
             }
             else

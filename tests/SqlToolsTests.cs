@@ -52,8 +52,10 @@ namespace RallaNex.BrateBex.Tests
         [Fact]
         public void ForceCreateWithAnEmptyDateGivesTheDefaultRange()
         {
-            Assert.Equal(" AND ([T] BETWEEN CONVERT (DATETIME, '1980-1-1') AND CONVERT (DATETIME, '2100-12-31') )",
+            Assert.Equal(" AND ([T] BETWEEN CONVERT (DATETIME, '1980-01-01') AND CONVERT (DATETIME, '2100-12-31') )",
                 UsSQLCharTools.UsSQLSearchJoin_Date("T", "", UsSQLDateFormat.F23, forceCreate: true));
+            Assert.Equal(" AND ([T] BETWEEN CONVERT (DATETIME, '19800101',112) AND CONVERT (DATETIME, '21001231',112) )",
+                UsSQLCharTools.UsSQLSearchJoin_Date("T", "", forceCreate: true));
             Assert.Equal("", UsSQLCharTools.UsSQLSearchJoin_Date("T", ""));
         }
 
