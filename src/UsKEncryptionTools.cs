@@ -43,6 +43,7 @@ namespace RallaNex.BrateBex
 				SecretKey = CheckLength(SecretKey);
 
 				var iv2 = Encoding.UTF8.GetBytes(SecretKey.Substring(0, 8)); ;
+				Array.Resize(ref iv2, 8);
 				var keyBytes = iv2;
 
 				var plainBytes = Encoding.UTF8.GetBytes(EncryptionStr);
@@ -80,6 +81,7 @@ namespace RallaNex.BrateBex
 				SecretKey = CheckLength(SecretKey);
 
 				var iv2 = Encoding.UTF8.GetBytes(SecretKey.Substring(0, 8)); ;
+				Array.Resize(ref iv2, 8);
 				var keyBytes = iv2;
 
 				var plainBytes = Convert.FromBase64String(DecryptStr);

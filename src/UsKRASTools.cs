@@ -17,8 +17,9 @@ namespace RallaNex.BrateBex
     }
 
     /// <summary>
-    /// Keeps one RSA key pair in a JSON file; a missing or unreadable file makes the key getters
-    /// generate a new pair, write it over the file and return it.
+    /// Keeps one RSA key pair in a JSON file; a missing file or one that holds no pair makes the key
+    /// getters generate a new pair, write it over the file and return it. A file that can't be read
+    /// throws and is left as it is.
     /// </summary>
     public static class UsKRASTools
     {
@@ -47,7 +48,7 @@ namespace RallaNex.BrateBex
                 string json = File.ReadAllText(_keyFilePath, Encoding.UTF8);
                 return JsonSerializer.Deserialize<RsaKeyPairData>(json) ?? new RsaKeyPairData();
             }
-            catch
+            catch (JsonException)
             {
                 return new RsaKeyPairData();
             }

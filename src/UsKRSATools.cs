@@ -17,7 +17,7 @@ namespace RallaNex.BrateBex
         public static KeyValuePair<string, string> GetKeyPair()
         {
             // The XML key strings are the only form the other methods accept.
-            RSACryptoServiceProvider UsRSA = new RSACryptoServiceProvider();//可以实现使用非对称加密算法实现的加密签名服务。
+            using RSACryptoServiceProvider UsRSA = new RSACryptoServiceProvider(2048);//可以实现使用非对称加密算法实现的加密签名服务。
 
 
             string UsPublicKey = UsRSA.ToXmlString(false);//公匙false,获取此加密服务提供程序 (CSP) 对象的 XML 表示形式。
@@ -34,7 +34,7 @@ namespace RallaNex.BrateBex
         /// <returns>加密后的字符串</returns>  
         public static string Encrypt(string content, string encryptKey)
         {
-            RSACryptoServiceProvider UsRSA = new RSACryptoServiceProvider();
+            using RSACryptoServiceProvider UsRSA = new RSACryptoServiceProvider();
             UsRSA.FromXmlString(encryptKey);
             UnicodeEncoding UsUniCodeEncode = new UnicodeEncoding();
             byte[] cipherbytes = UsUniCodeEncode.GetBytes(content);
@@ -55,7 +55,7 @@ namespace RallaNex.BrateBex
             // Input must be the Base64 output of Encrypt, and the key must hold the private part
             // or decryption throws.
             byte[] cipherbytes = Convert.FromBase64String(content);
-            RSACryptoServiceProvider UsRSA = new RSACryptoServiceProvider();
+            using RSACryptoServiceProvider UsRSA = new RSACryptoServiceProvider();
             UsRSA.FromXmlString(decryptKey);
             cipherbytes = UsRSA.Decrypt(cipherbytes, false);
             UnicodeEncoding UsUniCodeEncode = new UnicodeEncoding();
@@ -73,7 +73,7 @@ namespace RallaNex.BrateBex
         {
             // A new key pair is made on every call, so the result can only be read with the
             // private key returned through the out parameter.
-            RSACryptoServiceProvider UsRSA = new RSACryptoServiceProvider();//实例化加密类RSACryptoServiceProvider
+            using RSACryptoServiceProvider UsRSA = new RSACryptoServiceProvider(2048);//实例化加密类RSACryptoServiceProvider
             resPublicKey = UsRSA.ToXmlString(false);//此方法将 RSA 密钥信息序列化为 XML 字符串
             resPrivateKey = UsRSA.ToXmlString(true); //此方法将 RSA 密钥信息序列化为 XML 字符串
 

@@ -78,6 +78,9 @@ namespace RallaNex.BrateBex.Tests
         public void RsaEncryptsWithThePublicKeyAndDecryptsWithThePrivateKey()
         {
             var pair = UsKRSATools.GetKeyPair();
+            using var made = RSA.Create();
+            made.FromXmlString(pair.Key);
+            Assert.Equal(2048, made.KeySize);
             var secret = UsKRSATools.Encrypt("hello 世界", pair.Key);
             Assert.Equal("hello 世界", UsKRSATools.Decrypt(secret, pair.Value));
         }
