@@ -49,7 +49,8 @@ namespace RallaNex.BrateBex
 					}
 					else
 					{
-						RemoveEventListener(keyword, target, handler);
+						// Removed by its weak reference, so this handler holds no strong reference to target.
+						events[keyword].TryRemove(wr, out _);
 
 					}
 
@@ -129,11 +130,19 @@ namespace RallaNex.BrateBex
 						if (wr.TryGetTarget(out var _))
 						{
 							var act = dicOld[index].Value;
-							await Task.Run(async () =>
+							// A failing listener is logged, and the others are still notified.
+							try
 							{
-								await act(wr, message0);
+								await Task.Run(async () =>
+								{
+									await act(wr, message0);
 
-							}).ConfigureAwait(false);
+								}).ConfigureAwait(false);
+							}
+							catch (Exception ex)
+							{
+								_ = UsKFileLogTools.AddLog(errorMeg + MethodBase.GetCurrentMethod().Name, ex, LogType.S_Err);
+							}
 
 						}
 						else

@@ -7,8 +7,8 @@ using RallaNex.BrateBex.Resources;
 namespace RallaNex.BrateBex
 {
     /// <summary>
-    /// Same API as V2, but handlers are wrapped into synchronous actions and run one after another
-    /// on the caller's thread.
+    /// Same API as V2, but handlers are wrapped into synchronous actions and run one after another;
+    /// the caller's thread waits for each one, which runs on the thread pool.
     /// </summary>
     public class UsKEventV3Tools
     {
@@ -26,8 +26,9 @@ namespace RallaNex.BrateBex
                     try
                     {
                         // Blocks until the async handler finishes, so NotifyAsync returns only
-                        // after every handler has completed.
-                        handler.Invoke(obj).GetAwaiter().GetResult();
+                        // after every handler has completed. The handler runs on the thread pool,
+                        // so its awaits don't wait for the blocked caller's context.
+                        Task.Run(() => handler.Invoke(obj)).GetAwaiter().GetResult();
                     }
                     catch (Exception ex)
                     {

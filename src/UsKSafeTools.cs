@@ -24,8 +24,8 @@ namespace RallaNex.BrateBex
         //获取出缓存
         Dictionary<string, int> GetCacheDict()
         {
-            // The dictionary is taken from the cache and written back whole, so two increments
-            // running at the same time can each save their own copy and one count is lost.
+            // The dictionary is shared through the cache; callers read and change it under
+            // _locksaferuns.
             Dictionary<string, int> cd =
                 UsKCacheTools.UsGetCache<Dictionary<string, int>>(_cacheKey);
             if (cd == null)
@@ -43,13 +43,16 @@ namespace RallaNex.BrateBex
             // The key is the date text followed by the caller's key, so counts restart when the
             // date string changes.
             string sgKeyT = drdt + sKeyT;
-            Dictionary<string, int> cdDict = GetCacheDict();
             // A key that has never failed starts at 1, so it is allowed unless _maxCount is 0 or
             // less.
             int jc = 1;
-            if (cdDict.ContainsKey(sgKeyT))
+            lock (_locksaferuns)
             {
-                jc = cdDict[sgKeyT];
+                Dictionary<string, int> cdDict = GetCacheDict();
+                if (cdDict.ContainsKey(sgKeyT))
+                {
+                    jc = cdDict[sgKeyT];
+                }
             }
 
             // It is only refused once the count is more than _maxCount; with 10, the 11th recorded
@@ -76,20 +79,19 @@ namespace RallaNex.BrateBex
 
             string drdt = UsKDateTools.Now().ToString(bbSDRZoAVpiplI33Z0q.sfloHt5j48(-250736706 ^ -250737946));
             string sgKeyT = drdt + sKeyT;
-            Dictionary<string, int> cdDict = GetCacheDict();
-            if (cdDict.ContainsKey(sgKeyT))
-            {
-                cdDict[sgKeyT] = cdDict[sgKeyT] + 1;
-            }
-            else
-            {
-                cdDict.Add(sgKeyT, 1);
-            }
-
-            // The lock only makes the cache write happen one at a time; it does not cover the read
-            // and the increment above.
+            // The lock covers the read, the increment and the cache write.
             lock (_locksaferuns)
             {
+                Dictionary<string, int> cdDict = GetCacheDict();
+                if (cdDict.ContainsKey(sgKeyT))
+                {
+                    cdDict[sgKeyT] = cdDict[sgKeyT] + 1;
+                }
+                else
+                {
+                    cdDict.Add(sgKeyT, 1);
+                }
+
                 // Each save resets the cache life to 1440 minutes, one day.
                 UsKCacheTools.UsSetCache(_cacheKey, cdDict, _cacheMinutes);
             }
@@ -119,14 +121,14 @@ namespace RallaNex.BrateBex
 
             string drdt = UsKDateTools.Now().ToString(bbSDRZoAVpiplI33Z0q.sfloHt5j48(-1716832260 ^ -1716833628));
             string sgKeyT = drdt + sKeyT;
-            Dictionary<string, int> cdDict = GetCacheDict();
-            if (cdDict.ContainsKey(sgKeyT))
+            lock (_locksaferuns)
             {
-                // Sets the count to 0 instead of removing it; UsSafe_GetCount will report 0, which
-                // is below the start value of 1.
-                cdDict[sgKeyT] = 0;
-                lock (_locksaferuns)
+                Dictionary<string, int> cdDict = GetCacheDict();
+                if (cdDict.ContainsKey(sgKeyT))
                 {
+                    // Sets the count to 0 instead of removing it; UsSafe_GetCount will report 0, which
+                    // is below the start value of 1.
+                    cdDict[sgKeyT] = 0;
                     UsKCacheTools.UsSetCache(_cacheKey, cdDict, _cacheMinutes);
                 }
             }

@@ -50,6 +50,9 @@ namespace RallaNex.BrateBex
                     int diff = newMax - old;
                     _semaphore.Release(diff);
                 }
+                // 减少时收回多余的信号量: free permits are taken now, busy ones as they are released.
+                for (int i = newMax; i < old; i++)
+                    _ = _semaphore.WaitAsync();
             }
         }
 

@@ -52,6 +52,13 @@ namespace RallaNex.BrateBex.Tests
 
             semaphore.Release();
             Assert.True(semaphore.Wait(0));
+
+            // Lowering the limit to 1 lets one caller in once the three inside have left.
+            semaphore.SetMaxConcurrency(1);
+            for (var i = 0; i < 3; i++)
+                semaphore.Release();
+            Assert.True(semaphore.Wait(0));
+            Assert.False(semaphore.Wait(0));
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
@@ -30,6 +31,39 @@ namespace RallaNex.BrateBex.Tests
 
             Assert.Equal(new[] { "1:a", "1:b", "2:a" }, received.OrderBy(s => s));
             GC.KeepAlive(first);
+        }
+
+        [Fact]
+        public async Task AFailingListenerDoesNotStopTheOthers()
+        {
+            var target = new object();
+            var received = 0;
+            for (var i = 0; i < 12; i++)
+            {
+                var keyword = NewKeyword();
+                UsKEventTools.AddEventListener(keyword, target, m => throw new InvalidOperationException("listener fails"));
+                UsKEventTools.AddEventListener(keyword, target, m => { Interlocked.Increment(ref received); return Task.CompletedTask; });
+                await UsKEventTools.NotifyAsync(keyword, "a");
+            }
+            Assert.Equal(12, received);
+        }
+
+        [Fact]
+        public void ATargetKnownOnlyToTheBusIsCollected()
+        {
+            var target = RegisterAndForget();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            GC.Collect();
+            Assert.False(target.IsAlive);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static WeakReference RegisterAndForget()
+        {
+            var target = new object();
+            UsKEventTools.AddEventListener(NewKeyword(), target, m => Task.CompletedTask);
+            return new WeakReference(target);
         }
 
         [Fact]
@@ -72,6 +106,28 @@ namespace RallaNex.BrateBex.Tests
 
             Assert.Equal(3, finished);
             Assert.Equal(1, most);
+        }
+
+        [Fact]
+        public void V3NotifyDoesNotWaitForTheBlockedCallersContext()
+        {
+            var keyword = NewKeyword();
+            var finished = 0;
+            UsKEventV3Tools.AddEventListener(keyword, async m => { await Task.Delay(10); finished++; });
+            // Like a UI thread that is busy in NotifyAsync: what is posted to its context never runs.
+            var caller = new Thread(() =>
+            {
+                SynchronizationContext.SetSynchronizationContext(new UnpumpedContext());
+                UsKEventV3Tools.NotifyAsync(keyword, "a").GetAwaiter().GetResult();
+            }) { IsBackground = true };
+            caller.Start();
+            Assert.True(caller.Join(10000));
+            Assert.Equal(1, finished);
+        }
+
+        private class UnpumpedContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state) { }
         }
 
         private static void InterlockedMax(ref int target, int value)

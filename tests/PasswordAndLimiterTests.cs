@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace RallaNex.BrateBex.Tests
@@ -79,6 +80,17 @@ namespace RallaNex.BrateBex.Tests
                 login.UsSafe_ClearAll();
                 Assert.True(login.UsSafe_GetCount(key));
                 Assert.True(login.UsSafe_GetCount(other));
+
+                // Failures counted at the same time on several threads are all kept.
+                UsKSafeTools.KUsSafeToolInit(1, 1);
+                Task.WaitAll(Enumerable.Range(0, 8).Select(t => Task.Factory.StartNew(() =>
+                {
+                    for (var i = t; i < 50000; i += 8)
+                        login.UsSafe_SetCountAdd(key + i);
+                }, TaskCreationOptions.LongRunning)).ToArray());
+                for (var i = 0; i < 50000; i++)
+                    login.UsSafe_SetCountAdd(key + i);
+                Assert.All(Enumerable.Range(0, 50000), i => Assert.False(login.UsSafe_GetCount(key + i)));
             }
             finally
             {
