@@ -350,6 +350,27 @@ namespace RallaNex.BrateBex
             if (source == null) return default!;
 
             Type type = source.GetType();
+            // 值类型/字符串 原样返回（集合的元素也经过这里）
+            if (type.IsValueType || type == typeof(string)) return source;
+            // 数组、字典、非泛型列表：逐项克隆到同类型的新集合
+            if (source is Array array)
+            {
+                Array cloneArray = (Array)array.Clone();
+                for (int i = 0; i < array.Length; i++) cloneArray.SetValue(UsK_DeepCloneByReflect(array.GetValue(i)), i);
+                return (T)(object)cloneArray;
+            }
+            if (source is System.Collections.IDictionary dictionary)
+            {
+                var cloneDict = (System.Collections.IDictionary)Activator.CreateInstance(type)!;
+                foreach (System.Collections.DictionaryEntry entry in dictionary) cloneDict.Add(UsK_DeepCloneByReflect(entry.Key), UsK_DeepCloneByReflect(entry.Value));
+                return (T)cloneDict;
+            }
+            if (source is System.Collections.IList list && !type.IsGenericType)
+            {
+                var cloneList = (System.Collections.IList)Activator.CreateInstance(type)!;
+                foreach (object item in list) cloneList.Add(UsK_DeepCloneByReflect(item));
+                return (T)cloneList;
+            }
             // The runtime type must have a public parameterless constructor, or Activator throws.
             object target = Activator.CreateInstance(type)!;
 
@@ -387,9 +408,9 @@ namespace RallaNex.BrateBex
                     prop.SetValue(target, value);
                 }
                 // 集合（List/ 类型）递归克隆
-                else if (value is System.Collections.IEnumerable enumerable && !propType.IsArray)
+                else if (value is System.Collections.IEnumerable enumerable && !propType.IsArray && propType.IsGenericType && !(value is System.Collections.IDictionary))
                 {
-                    // 不处理数组，单独处理
+                    // 不处理数组、字典和非泛型集合，单独处理
                     Type innerType = propType.GetGenericArguments()[0];
                     // Every collection comes back as a List<T>, so a property typed as another
                     // collection can fail in SetValue.

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
@@ -163,6 +164,30 @@ namespace RallaNex.BrateBex.Tests
                 Assert.NotSame(source.Child, copy.Child);
                 Assert.Equal(("n", 3, "v"), (copy.Name, copy.Count, copy.Child.Value));
             }
+        }
+
+        public class Holder
+        {
+            public string[] Names { get; set; } = { "a", "b" };
+            public int[] Numbers { get; set; } = { 1, 2 };
+            public Inner[] Children { get; set; } = { new Inner() };
+            public Dictionary<string, int> Scores { get; set; } = new Dictionary<string, int> { ["x"] = 1 };
+            public ArrayList Items { get; set; } = new ArrayList { "i", 2 };
+        }
+
+        [Fact]
+        public void DeepCloneByReflectCopiesArraysDictionariesAndPlainLists()
+        {
+            var source = new Holder();
+            var copy = UsKReflectionTools.UsK_DeepCloneByReflect(source);
+            Assert.Equal(source.Names, copy.Names);
+            Assert.Equal(source.Numbers, copy.Numbers);
+            Assert.Equal("v", copy.Children[0].Value);
+            Assert.NotSame(source.Children[0], copy.Children[0]);
+            Assert.Equal(source.Scores, copy.Scores);
+            Assert.NotSame(source.Scores, copy.Scores);
+            Assert.Equal(source.Items, copy.Items);
+            Assert.NotSame(source.Items, copy.Items);
         }
 
         public class Described
