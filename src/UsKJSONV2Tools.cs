@@ -90,9 +90,8 @@ namespace RallaNex.BrateBex
                     Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping,
                     Converters = { new JsonDateTimeConverter(uskjSetting.DateFormat) }
                 };
-                // The naming policy is installed only when isToLowerCase is set, so isMoveLeft
-                // alone has no effect on property names.
-                if (uskjSetting.isToLowerCase)
+                // The naming policy is installed when either of its options is set.
+                if (uskjSetting.isToLowerCase || uskjSetting.isMoveLeft)
                 {
                     oOption.PropertyNamingPolicy = new JsonLowerCaseNamingPolicy(uskjSetting);
                 }

@@ -29,26 +29,34 @@ namespace RallaNex.BrateBex
             var sResult = "";
             var sTemp = "";
             using var rd = RandomNumberGenerator.Create();
+            Func<string, bool> usedUp = set => Array.TrueForAll(set.ToCharArray(), c => sResult.IndexOf(c.ToString()) >= 0);
             for (var i = 0; i < iLength; i++)
             {
                 var IsDo = false;
                 // Only the first four positions cycle through the sets 0 to 3; after that j = i %
-                // 3, so sets 0 to 2 are used and set 3 is never picked again. With fewer enabled
-                // sets every position cycles through them all.
+                // 3, so sets 0 to 2 are used and set 3 only once they are used up. With fewer
+                // enabled sets every position cycles through them all.
                 var j = i % oData.Length;
                 if (i > 3 && oData.Length > 3)
                 {
                     j = i % 3;
                 }
 
+                // A set whose characters are all used gives way to the next one that still has
+                // some; once every set is used up, characters repeat.
+                for (var k = 0; k < oData.Length && usedUp(oData[j]); k++)
+                {
+                    j = (j + 1) % oData.Length;
+                }
+                var isRepeat = usedUp(oData[j]);
+
                 do
                 {
-                    // Characters are never repeated, so a length longer than the chosen sets allow
-                    // leaves the loop spinning forever.
+                    // Characters are not repeated while the chosen set still has unused ones.
                     sTemp = oData[j][_NextIndex(rd, oData[j].Length)].ToString();
                     // IndexOf(string) compares using the current culture, which can treat some
                     // symbols differently from an ordinal match.
-                    if (sResult.IndexOf(sTemp) == -1)
+                    if (isRepeat || sResult.IndexOf(sTemp) == -1)
                     {
                         IsDo = false;
                     }

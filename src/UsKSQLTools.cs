@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Globalization;
 using RallaNex.BrateBex.Models;
 using RallaNex.BrateBex.Resources;
 
@@ -262,7 +263,7 @@ namespace RallaNex.BrateBex
         /// <returns></returns>
         public static string UsExtParaToToSingle(this string sValue)
         {
-            return UsKExten.Ext_ToSingle(sValue).ToString();
+            return UsKExten.Ext_ToSingle(sValue).ToString(CultureInfo.InvariantCulture);
         }
         /// <summary>
         /// 转国际通用模式，及非SQL语句传入后转为字符
@@ -272,7 +273,7 @@ namespace RallaNex.BrateBex
         /// <returns></returns>
         public static string UsExtParaToDateTime(this string sValue)
         {
-            return UsKExten.Ext_ToDateTime(sValue).ToString();
+            return UsKExten.Ext_ToDateTime(sValue).ToString(CultureInfo.InvariantCulture);
         }
     }
 }

@@ -92,7 +92,7 @@ namespace RallaNex.BrateBex
                     tSql = @"[{0}]='{1}'";
                     break;
             }
-            tSql = string.Format(tSql, ColumnKey, ColumnValue.Trim());
+            tSql = string.Format(tSql, ColumnKey, ColumnValue?.Trim());
 
 
             switch (CPara.LType)

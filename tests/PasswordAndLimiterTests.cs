@@ -21,6 +21,16 @@ namespace RallaNex.BrateBex.Tests
         }
 
         [Fact]
+        public void LongPasswordsMoveOnToUnusedSetsThenRepeat()
+        {
+            var task = Task.Run(() => (Long: UsKPasswordTools.UsGetPassword(60), Digits: UsKPasswordTools.UsGetPassword(12, true, false, false, false)));
+            Assert.True(task.Wait(10000));
+            Assert.Equal(60, task.Result.Long.Distinct().Count());
+            Assert.Equal(12, task.Result.Digits.Length);
+            Assert.All(task.Result.Digits, c => Assert.True(char.IsDigit(c)));
+        }
+
+        [Fact]
         public void DisabledSetsAreLeftOut()
         {
             var password = UsKPasswordTools.UsGetPassword(20, _tschar: false);

@@ -107,7 +107,7 @@ namespace RallaNex.BrateBex.Tests
             Assert.Equal("12", "12".UsExtParaToInt());
             Assert.Equal("0", "12x".UsExtParaToInt());
             Assert.Equal("1.5", "1.5".UsExtParaToToSingle());
-            Assert.Equal(new System.DateTime(2024, 1, 2).ToString(), "2024-01-02".UsExtParaToDateTime());
+            Assert.Equal("01/02/2024 00:00:00", "2024-01-02".UsExtParaToDateTime());
         }
     }
 }
