@@ -91,8 +91,8 @@ namespace RallaNex.BrateBex
                     }
                 }
 
-                HttpWebResponse response = request.GetResponse() as HttpWebResponse;
-                System.IO.StreamReader reader = new System.IO.StreamReader(response.GetResponseStream(), System.Text.Encoding.GetEncoding(para.Encodings));
+                using HttpWebResponse response = request.GetResponse() as HttpWebResponse;
+                using System.IO.StreamReader reader = new System.IO.StreamReader(response.GetResponseStream(), System.Text.Encoding.GetEncoding(para.Encodings));
                 string responseString = reader.ReadToEnd();
 
 
@@ -309,6 +309,7 @@ namespace RallaNex.BrateBex
 
                     httpClient.Timeout = TimeSpan.FromSeconds(para.TimeOut);
                     var response = httpClient.SendAsync(httpRequest).Result;
+                    response.EnsureSuccessStatusCode();
                     var stream = response.Content.ReadAsStreamAsync().Result;
                     using (var sr = new System.IO.StreamReader(stream, System.Text.Encoding.GetEncoding(para.Encodings)))
                     {
@@ -398,9 +399,9 @@ namespace RallaNex.BrateBex
                         reqstream.Write(bBody, 0, bBody.Length);
                     }
                 }
-                HttpWebResponse response = request.GetResponse() as HttpWebResponse;
+                using HttpWebResponse response = request.GetResponse() as HttpWebResponse;
                 System.IO.Stream resStream = response.GetResponseStream();
-                System.IO.StreamReader reader = new System.IO.StreamReader(resStream, System.Text.Encoding.GetEncoding(para.Encodings));
+                using System.IO.StreamReader reader = new System.IO.StreamReader(resStream, System.Text.Encoding.GetEncoding(para.Encodings));
                 string responseString = reader.ReadToEnd();
 
                 kcode.result = 0;
@@ -471,7 +472,7 @@ namespace RallaNex.BrateBex
             var kparas = new List<string>() ;
             foreach (var item in ps)
             {
-                kparas.Add($"{item.Key}={item.Value}");
+                kparas.Add($"{WebUtility.UrlEncode(item.Key)}={WebUtility.UrlEncode(item.Value)}");
             }
             string body = UsKExten.ToKUString(kparas, "&");
             return body;
@@ -517,7 +518,7 @@ namespace RallaNex.BrateBex
                     }
                     else
                     {
-                        response = await client.GetAsync(httpRequest.RequestUri);
+                        response = await client.SendAsync(httpRequest);
                     }
 
                     response.EnsureSuccessStatusCode();
@@ -650,6 +651,7 @@ namespace RallaNex.BrateBex
 
                     client.Timeout = TimeSpan.FromSeconds(para.TimeOut);
                     var response = client.SendAsync(httpRequest).Result;
+                    response.EnsureSuccessStatusCode();
                     var stream = response.Content.ReadAsStreamAsync().Result;
                     
                     using (var sr = new System.IO.StreamReader(stream, System.Text.Encoding.GetEncoding(para.Encodings)))

@@ -81,7 +81,9 @@ namespace RallaNex.BrateBex
                 //超时
                 using (var cts = new CancellationTokenSource(TimeSpan.FromSeconds(para.TimeOut)))
                 {
-                    System.Net.Http.HttpResponseMessage objHttpWebResponse = UsHTTPClient.SendAsync(request, HttpCompletionOption.ResponseHeadersRead, cts.Token).Result;
+                    using System.Net.Http.HttpResponseMessage objHttpWebResponse = UsHTTPClient.SendAsync(request, HttpCompletionOption.ResponseHeadersRead, cts.Token).Result;
+                    // An error status or a redirect (redirects are not followed) is a failure.
+                    objHttpWebResponse.EnsureSuccessStatusCode();
                     //获取返回值
                     using (Stream Instream = objHttpWebResponse.Content.ReadAsStreamAsync().Result)
                     using (var sr = new StreamReader(Instream, Encoding.GetEncoding(para.Encodings)))
@@ -216,6 +218,7 @@ namespace RallaNex.BrateBex
                 {
                     using (System.Net.Http.HttpResponseMessage objHttpWebResponse = await UsHTTPClient.SendAsync(request, HttpCompletionOption.ResponseHeadersRead, cts.Token))
                     {
+                        objHttpWebResponse.EnsureSuccessStatusCode();
                         //获取返回值
                         using (Stream Instream = await objHttpWebResponse.Content.ReadAsStreamAsync())
                         using (var sr = new StreamReader(Instream, Encoding.GetEncoding(para.Encodings)))
@@ -442,10 +445,8 @@ namespace RallaNex.BrateBex
 
                 if (iType == 3) { }
 
-                if (iType == 4)
-                {
-                    jsonString = jsonString.Replace(" ", "");
-                }
+                // Type 4: Formatting.None below writes no spaces outside the string values.
+                if (iType == 4) { }
 
                 //将json字符串进行格式化处理
                 jsonString = Newtonsoft.Json.JsonConvert.SerializeObject(Newtonsoft.Json.JsonConvert.DeserializeObject(jsonString), jsonFormat);

@@ -42,6 +42,9 @@ namespace RallaNex.BrateBex.Tests
             var post = UsKHttpTools.UsHTTPSend_In(url, "{\"a\":1}", UsHTTPMethod.POST, Para(method));
             Assert.Equal(0, post.result);
             Assert.Equal("POST|h1|{\"a\":1}", post.msg);
+
+            var missing = UsKHttpTools.UsHTTPSend_In(url.Replace("/echo", "/missing"), "", UsHTTPMethod.GET, Para(method));
+            Assert.Equal(-1, missing.result);
         }
 
         [Fact]
@@ -52,16 +55,16 @@ namespace RallaNex.BrateBex.Tests
             Assert.Equal("POST||" + UsKJSONTools.SerializeObject(new { name = "n" }), json.msg);
 
             var form = UsKHttpTools.UsHTTPSend_HttpClient(server.Url(),
-                new Dictionary<string, string> { ["a"] = "1", ["b"] = "2" }, UsHTTPMethod.POST);
-            Assert.Equal("POST||a=1&b=2", form.msg);
+                new Dictionary<string, string> { ["a"] = "1", ["b"] = "x&y=z 文" }, UsHTTPMethod.POST);
+            Assert.Equal("POST||a=1&b=x%26y%3Dz+%E6%96%87", form.msg);
         }
 
         [Fact]
         public async Task AsyncGetsAndPosts()
         {
-            var get = await UsKHttpTools.UsHTTPSend_Async(server.Url(), "", UsHTTPMethod.GET);
+            var get = await UsKHttpTools.UsHTTPSend_Async(server.Url(), "", UsHTTPMethod.GET, Para(UsHTTP_Used_Method.HttpClient));
             Assert.Equal(0, get.result);
-            Assert.Equal("GET||", get.msg);
+            Assert.Equal("GET|h1|", get.msg);
             var post = await UsKHttpTools.UsHTTPSend_Async(server.Url(), "body", UsHTTPMethod.POST, Para(UsHTTP_Used_Method.HttpClient));
             Assert.Equal("POST|h1|body", post.msg);
         }
@@ -93,6 +96,9 @@ namespace RallaNex.BrateBex.Tests
             var async = await UsKHttpToolsV2.UsHTTPSend_Async(server.Url(), "y", UsHTTPMethod.POST, para);
             Assert.Equal(0, async.result);
             Assert.Equal("POST|second|y", async.msg);
+
+            Assert.Equal(-1, UsKHttpToolsV2.UsHTTPSend_Get(server.Url(path: "missing")).result);
+            Assert.Equal(-1, (await UsKHttpToolsV2.UsHTTPSend_Async(server.Url(path: "missing"), "", UsHTTPMethod.GET)).result);
         }
 
         [Fact]

@@ -51,7 +51,7 @@ namespace RallaNex.BrateBex.Tests
             Assert.Equal("{\n  \"a\": 1,\n  \"b\": \"x y\"\n}", UsKJSONTools.UsK_JSON_Format(json, 1).Replace("\r", ""));
             Assert.Equal("{\"a\":1,\"b\":\"x y\"}", UsKJSONTools.UsK_JSON_Format(json, 2));
             Assert.Equal("{\\\"a\\\":1,\\\"b\\\":\\\"x y\\\"}", UsKJSONTools.UsK_JSON_Format(json, 3));
-            Assert.Equal("{\"a\":1,\"b\":\"xy\"}", UsKJSONTools.UsK_JSON_Format(json, 4));
+            Assert.Equal("{\"a\":1,\"b\":\"x y\"}", UsKJSONTools.UsK_JSON_Format(json, 4));
             Assert.Equal("{broken", UsKJSONTools.UsK_JSON_Format("{broken", 2));
         }
 

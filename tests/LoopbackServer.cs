@@ -10,8 +10,9 @@ using System.Threading.Tasks;
 namespace RallaNex.BrateBex.Tests
 {
     /// <summary>
-    /// A small HTTP server on 127.0.0.1 and a free port. /file serves FileBytes; any other path
-    /// answers "METHOD|X-Test header|body". Like a normal server it takes any Host header.
+    /// A small HTTP server on 127.0.0.1 and a free port. /file serves FileBytes; /missing answers
+    /// 404; any other path answers "METHOD|X-Test header|body". Like a normal server it takes any
+    /// Host header.
     /// </summary>
     internal sealed class LoopbackServer : IDisposable
     {
@@ -71,7 +72,8 @@ namespace RallaNex.BrateBex.Tests
                 var payload = request[1] == "/file"
                     ? FileBytes
                     : Encoding.UTF8.GetBytes(request[0] + "|" + xTest + "|" + Encoding.UTF8.GetString(body));
-                stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: "
+                var status = request[1] == "/missing" ? "404 Not Found" : "200 OK";
+                stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 " + status + "\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: "
                     + payload.Length + "\r\nConnection: close\r\n\r\n"));
                 stream.Write(payload);
             }
