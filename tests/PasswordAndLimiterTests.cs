@@ -21,13 +21,14 @@ namespace RallaNex.BrateBex.Tests
         }
 
         [Fact]
-        public void LongPasswordsMoveOnToUnusedSetsThenRepeat()
+        public async Task LongPasswordsMoveOnToUnusedSetsThenRepeat()
         {
             var task = Task.Run(() => (Long: UsKPasswordTools.UsGetPassword(60), Digits: UsKPasswordTools.UsGetPassword(12, true, false, false, false)));
-            Assert.True(task.Wait(10000));
-            Assert.Equal(60, task.Result.Long.Distinct().Count());
-            Assert.Equal(12, task.Result.Digits.Length);
-            Assert.All(task.Result.Digits, c => Assert.True(char.IsDigit(c)));
+            Assert.Same(task, await Task.WhenAny(task, Task.Delay(10000)));
+            var (longOne, digits) = await task;
+            Assert.Equal(60, longOne.Distinct().Count());
+            Assert.Equal(12, digits.Length);
+            Assert.All(digits, c => Assert.True(char.IsDigit(c)));
         }
 
         [Fact]
@@ -54,7 +55,7 @@ namespace RallaNex.BrateBex.Tests
     public class LimiterTests
     {
         [Fact]
-        public void KeysAreAllowedUntilTheirFailuresPassTheMaximum()
+        public async Task KeysAreAllowedUntilTheirFailuresPassTheMaximum()
         {
             UsKSafeTools.KUsSafeToolInit(2, 1);
             try
@@ -93,11 +94,11 @@ namespace RallaNex.BrateBex.Tests
 
                 // Failures counted at the same time on several threads are all kept.
                 UsKSafeTools.KUsSafeToolInit(1, 1);
-                Task.WaitAll(Enumerable.Range(0, 8).Select(t => Task.Factory.StartNew(() =>
+                await Task.WhenAll(Enumerable.Range(0, 8).Select(t => Task.Factory.StartNew(() =>
                 {
                     for (var i = t; i < 50000; i += 8)
                         login.UsSafe_SetCountAdd(key + i);
-                }, TaskCreationOptions.LongRunning)).ToArray());
+                }, TaskCreationOptions.LongRunning)));
                 for (var i = 0; i < 50000; i++)
                     login.UsSafe_SetCountAdd(key + i);
                 Assert.All(Enumerable.Range(0, 50000), i => Assert.False(login.UsSafe_GetCount(key + i)));
